@@ -209,6 +209,7 @@ public class GameManager : MonoBehaviour
         arrSquare[17, 35].color = arrSquare[19, 35].color = arrSquare[19, 0].color;
         // </HexagonLogic>
         InitPlayerFlag(ref arrSquare);
+        UpdateScore();
     }
 
     /// <summary>
@@ -281,10 +282,10 @@ public class GameManager : MonoBehaviour
             }
             var color2 = squareRightPlayer.color;
 
-            // Forces the turn and clears the stored colour so IsColorForPlayerAllowed neither
-            // rejects the flag's own colour nor the out-of-turn call.
+            // Forces the turn and clears the stored colours (the last game's stay in GameState) so
+            // IsColorForPlayerAllowed neither rejects the flag's own colour nor the out-of-turn call.
             GameState.NextPlayer = Constants.ePlayer.Player1;
-            GameState.colorPlayer1 = Constants.eColor.None;
+            GameState.colorPlayer1 = GameState.colorPlayer2 = Constants.eColor.None;
 
             FillerManager.CheckFlagFreierNachbarVorhanden(Constants.ePlayer.Player1);
 

@@ -139,10 +139,10 @@ public class GuiManager {
             }
         }
 
-        // Player 2's colours are drawn in local play, or on the online client; in PlayerVSAI,
+        // Player 2's colours are drawn in local play, or on the online client; in OnePlayer,
         // Player2_AI moves instead.
         if ((GameState.GameMode != Constants.eGameMode.Online) || (NetManager.IsServer == false)) {
-            if (GameState.GameMode != Constants.eGameMode.PlayerVSAI) {
+            if (GameState.GameMode != Constants.eGameMode.OnePlayer) {
                 int index                  = 0;
                 for (int i = 0; i < _listColor.Count; i++) {
                     var color              = _listColor[i];
