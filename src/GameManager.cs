@@ -112,6 +112,7 @@ public class GameManager : MonoBehaviour
         {
             GuiManager.Update();
         }
+        MessageBoxEx.Update();
         RulesDialog.Update();
     }
 

@@ -57,7 +57,6 @@ public class BoardTests
         int before = game.squarePlayer1;
 
         string output = GameHost.Output(() => GameHost.Click(colour.ToString()));
-        GameHost.Frames(1);
 
         Assert.Contains("Sound: Click", output);
         Assert.All(GameHost.Tiles(game).Where(s => s.player == ePlayer.Player1), s => Assert.Equal(colour, s.color));

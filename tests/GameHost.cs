@@ -41,11 +41,13 @@ static class GameHost
         Frames((int)Math.Ceiling(seconds / Step));
     }
 
+    // Presses the button in one frame, and draws the next.
     public static void Click(string name)
     {
         GUI.PendingClick = name;
         Frames(1);
         Assert.True(GUI.PendingClick == null, "no button " + name);
+        Frames(1);
     }
 
     public static void Back()
