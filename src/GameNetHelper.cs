@@ -128,7 +128,9 @@ public class GameNetHelper
                 }
             }
         }
-        // Recompute percentages from the new ownership.
+        // Recompute the free-neighbour flags and the percentages from the new ownership.
+        FillerManager.CheckFlagFreierNachbarVorhanden(Constants.ePlayer.Player1);
+        FillerManager.CheckFlagFreierNachbarVorhanden(Constants.ePlayer.Player2);
         gameManager.UpdateScore();
     }
 

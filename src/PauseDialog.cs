@@ -106,6 +106,7 @@ public class PauseDialog {
                                () =>
                                {
                                    CloseDialog();
+                                   GameNetHelper.ExitRoom();
 
                                    Application.LoadLevel("MenuScene");
                                });
@@ -160,6 +161,7 @@ public class PauseDialog {
             if (Input.GetKeyDown(KeyCode.Escape)) {
                 result             = true;
                 CloseDialog();
+                GameNetHelper.ExitRoom();
                 Application.LoadLevel("MenuScene");
             }
         }

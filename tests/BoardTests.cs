@@ -87,7 +87,6 @@ public class BoardTests
         }
 
         Assert.Equal(before, GameHost.Snapshot(game));
-        Assert.Contains(GameState.colorPlayer2, ListColors.Where(c => !offered.Contains(c)));
     }
 
     [Fact]

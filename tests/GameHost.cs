@@ -14,7 +14,6 @@ static class GameHost
 
     static GameHost()
     {
-        File.Delete(Path.Combine(Application.persistentDataPath, "FillerDeluxeDatabase.s3db"));
         Program.RegisterScenes();
     }
 
