@@ -17,10 +17,9 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            var clone = original.CloneObject();
-            var transform = clone is GameObject ? ((GameObject)clone).transform : ((Component)clone).transform;
-            transform.position = position;
-            transform.rotation = rotation;
+            var clone = (Component)original.CloneObject();
+            clone.transform.position = position;
+            clone.transform.rotation = rotation;
             return clone;
         }
 
@@ -41,11 +40,6 @@ namespace UnityEngine
             {
                 var cloneObject = component.gameObject.CloneGameObject();
                 return cloneObject.components[component.gameObject.components.IndexOf(component)];
-            }
-            var gameObject = this as GameObject;
-            if (gameObject != null)
-            {
-                return gameObject.CloneGameObject();
             }
             var clone = (Object)MemberwiseClone();
             clone.name = name + "(Clone)";
