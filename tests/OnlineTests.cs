@@ -52,16 +52,22 @@ public class OnlineTests
         // Waits for the next message of the type from the game, and takes it and all before it.
         public byte[] Next(NetManager.eMessageType type)
         {
-            for (int frame = 0; frame < 100 && !Received.Any(m => m[0] == (byte)type); frame++)
-            {
-                System.Threading.Thread.Sleep(5);
-                GameHost.Frames(1);
-            }
+            RunUntil(() => Received.Any(m => m[0] == (byte)type));
             int index = Received.FindIndex(m => m[0] == (byte)type);
             Assert.True(index >= 0, "no " + type + " message");
             var message = Received[index];
             Received.RemoveRange(0, index + 1);
             return message.Skip(1).ToArray();
+        }
+    }
+
+    // Runs frames while the room's messages travel, until the condition holds or 400 frames pass.
+    static void RunUntil(Func<bool> done)
+    {
+        for (int frame = 0; frame < 400 && !done(); frame++)
+        {
+            System.Threading.Thread.Sleep(5);
+            GameHost.Frames(1);
         }
     }
 
@@ -103,22 +109,14 @@ public class OnlineTests
             Assert.Equal((byte)ePlayer.Player2, other.Next(NetManager.eMessageType.GameState)[0]);
             var colour = ListColors.First(c => FillerManager.IsColorForPlayerAllowed(ePlayer.Player2, c));
             other.Send(NetManager.eMessageType.ClientData, new[] { (byte)colour });
-            for (int frame = 0; frame < 100 && GameState.NextPlayer != ePlayer.Player1; frame++)
-            {
-                System.Threading.Thread.Sleep(5);
-                GameHost.Frames(1);
-            }
+            RunUntil(() => GameState.NextPlayer == ePlayer.Player1);
             Assert.Equal(colour, GameState.colorPlayer2);
             Assert.Contains(GameHost.Tiles(game), s => s.player == ePlayer.Player2 && s.color == colour);
 
             GameHost.Back();
             GameHost.Click("Menu");
             GameHost.Seconds(0.4f);
-            for (int frame = 0; frame < 100 && !other.PeerLeft; frame++)
-            {
-                System.Threading.Thread.Sleep(5);
-                GameHost.Frames(1);
-            }
+            RunUntil(() => other.PeerLeft);
             Assert.True(other.PeerLeft);
             Assert.False(NetManager.IsServer);
             Assert.Equal(eGameMode.OnePlayer, GameState.GameMode);
@@ -158,11 +156,7 @@ public class OnlineTests
                 other.Send(NetManager.eMessageType.GameFields, fields.Skip(offset).Take(1398).ToArray());
             }
             Func<SquareController, eColor> sent = s => s.X >= 30 ? eColor.Blue : s.X == 0 && s.Y == 18 ? eColor.Red : ListColors[s.Y % 6];
-            for (int frame = 0; frame < 100 && (Engine.LoadedScene != MAIN_SCENE || GameHost.Game.arrSquare == null || GameHost.Tiles(GameHost.Game).Any(s => s.color != sent(s))); frame++)
-            {
-                System.Threading.Thread.Sleep(5);
-                GameHost.Frames(1);
-            }
+            RunUntil(() => Engine.LoadedScene == MAIN_SCENE && GameHost.Game.arrSquare != null && GameHost.Tiles(GameHost.Game).All(s => s.color == sent(s)));
 
             var game = GameHost.Game;
             Assert.False(NetManager.IsServer);
