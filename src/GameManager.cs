@@ -107,13 +107,12 @@ public class GameManager : MonoBehaviour
     // ------------------------------------------------------------------------
     void Update()
     {
-        // GuiManager only gets input while PauseDialog.Update returns false.
-        if (!PauseDialog.Update())
+        // GuiManager only gets input while RulesDialog.Update and PauseDialog.Update return false.
+        if (!RulesDialog.Update() && !PauseDialog.Update())
         {
             GuiManager.Update();
         }
         MessageBoxEx.Update();
-        RulesDialog.Update();
     }
 
     // ------------------------------------------------------------------------

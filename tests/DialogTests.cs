@@ -118,6 +118,7 @@ public class DialogTests
         }
         GameHost.Back();
         Assert.False(RulesDialog.IsActive);
+        Assert.False(PauseDialog.IsActive);
         Assert.False(DBRules.GetHideRules());
 
         GameHost.StartGame("TwoPlayer", hideRules: false);
