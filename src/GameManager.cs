@@ -466,7 +466,7 @@ public class GameManager : MonoBehaviour
         {
             // Return leg: same half time, opposite angle, and firstTime is false so it does not
             // recurse again.
-            StartCoroutine(RotateMe(thisTransform, byAngles * -1f, time, !firstTime));
+            StartCoroutine(RotateMe(thisTransform, byAngles * -1f, inTime, !firstTime));
         }
         else
         {

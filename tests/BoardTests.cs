@@ -55,6 +55,9 @@ public class BoardTests
         Assert.Equal(ListColors.Where(c => FillerManager.IsColorForPlayerAllowed(ePlayer.Player1, c)).OrderBy(c => c), offered.OrderBy(c => c));
         var colour = offered[0];
         int before = game.squarePlayer1;
+        var flag = game.arrSquare[18, 0].transform;
+        var pose = flag.rotation;
+        float started = Time.time + GameHost.Step;
 
         string output = GameHost.Output(() => GameHost.Click(colour.ToString()));
 
@@ -68,6 +71,13 @@ public class BoardTests
         Assert.Equal(Utils.ConvertColor(colour), GameObject.Find(PARTICLE_BACKGROUND).GetComponent<ParticleSystem>().startColor);
         Assert.All(GameHost.ColourButtons(), c => Assert.True(FillerManager.IsColorForPlayerAllowed(ePlayer.Player2, c)));
         Assert.All(GameHost.Tiles(game), s => Assert.Equal(s.color.ToString(), s.GetComponent<SpriteRenderer>().sprite.name));
+        // The flip starts in the click's first frame and turns the tile forward and back in 0.3 s
+        // each; finer frames keep the landing steps short.
+        while (!flag.rotation.Equals(pose) && Time.time < started + 1)
+        {
+            Engine.Frame(0.01f);
+        }
+        Assert.InRange(Time.time - started, 0.6f, 0.65f);
     }
 
     [Fact]
