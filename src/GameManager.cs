@@ -44,7 +44,7 @@ public class GameManager : MonoBehaviour
     readonly static int COUNT_X_ARROW = COUNT_Y / 2;
     static float SCALE_VALUE = 0.66f;
     Quaternion initQuaternion;
-    ParticleSystem _particleBackgroud;
+    ParticleSystem _particleBackground;
     
     /// <summary>
     /// Echoes every non-Log entry (warnings, errors, exceptions) through Debug.Log with its stack
@@ -66,10 +66,10 @@ public class GameManager : MonoBehaviour
         // Registered first so that failures in the Init calls below are also captured.
         Application.RegisterLogCallback(new Application.LogCallback(HandleException));
 
-        var particleBackgroudGameObj = GameObject.Find("ParticleBackground");
-        if (particleBackgroudGameObj != null)
+        var particleBackgroundGameObj = GameObject.Find("ParticleBackground");
+        if (particleBackgroundGameObj != null)
         {
-            _particleBackgroud = particleBackgroudGameObj.GetComponent<ParticleSystem>();
+            _particleBackground = particleBackgroundGameObj.GetComponent<ParticleSystem>();
         }
 
         // Order matters: the helpers must hold this manager before InitLevel, because
@@ -335,9 +335,9 @@ public class GameManager : MonoBehaviour
             }
 
             // Farbe Hintergrund Particels ändern
-            if (_particleBackgroud != null)
+            if (_particleBackground != null)
             {
-                _particleBackgroud.startColor = Utils.ConvertColor(color);
+                _particleBackground.startColor = Utils.ConvertColor(color);
             }
         }
     }

@@ -16,7 +16,7 @@ public class GuiManager {
     private static GUIStyle _guiStyleMiddle                    = null;
     private static GUIStyle _guiStyleRight                     = null;
     private static GUIStyle _guiStyleDebug                     = null;
-    private static GUIStyle _guidStyleGameOver = null;
+    private static GUIStyle _guiStyleGameOver = null;
     private static GuiHelper _flashHelperPause = new GuiHelper();
 
     public static string    DebugString                        = String.Empty;
@@ -59,7 +59,7 @@ public class GuiManager {
         _guiStyleRight                     = new GUIStyle { normal = styleText, fontSize = fontSize, alignment = TextAnchor.MiddleLeft, font = font };
         _guiStyleDebug                     = new GUIStyle { normal = styleText, fontSize = 12, alignment = TextAnchor.MiddleLeft, font = font };
 
-        _guidStyleGameOver = new GUIStyle { normal = styleText, fontSize = 50, alignment = TextAnchor.MiddleCenter, font = font, fontStyle = FontStyle.Bold };
+        _guiStyleGameOver = new GUIStyle { normal = styleText, fontSize = 50, alignment = TextAnchor.MiddleCenter, font = font, fontStyle = FontStyle.Bold };
     }
 
     //------------------------------------------------------------------------------------
@@ -173,11 +173,11 @@ public class GuiManager {
             // Drawing the text first in black, offset by 2 pixels, and then in white on top gives
             // a drop shadow.
             GUI.color                      = Color.black;
-            GUI.Label(new Rect(Screen.width / 2 - 200 + offset, Screen.height / 2 - 30 + offset, 400f, 20f), text, _guidStyleGameOver);
-            GUI.Label(new Rect(Screen.width / 2 - 200 + offset, Screen.height / 2 + 30 + offset, 400f, 20f), text2, _guidStyleGameOver);
+            GUI.Label(new Rect(Screen.width / 2 - 200 + offset, Screen.height / 2 - 30 + offset, 400f, 20f), text, _guiStyleGameOver);
+            GUI.Label(new Rect(Screen.width / 2 - 200 + offset, Screen.height / 2 + 30 + offset, 400f, 20f), text2, _guiStyleGameOver);
             GUI.color                      = Color.white;
-            GUI.Label(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 30, 400f, 20f), text, _guidStyleGameOver);
-            GUI.Label(new Rect(Screen.width / 2 - 200, Screen.height / 2 + 30, 400f, 20f), text2, _guidStyleGameOver);
+            GUI.Label(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 30, 400f, 20f), text, _guiStyleGameOver);
+            GUI.Label(new Rect(Screen.width / 2 - 200, Screen.height / 2 + 30, 400f, 20f), text2, _guiStyleGameOver);
         }
     }
 

@@ -122,9 +122,9 @@ public class NetManager {
 
     //------------------------------------------------------------------------------------
     public static void StartServerDecision() {
-        System.Random _random = new System.Random();
+        System.Random random = new System.Random();
 
-        _serverDecisionValue = _random.Next(0, 1000);
+        _serverDecisionValue = random.Next(0, 1000);
         SendMessage(eMessageType.ServerDecision, BitConverter.GetBytes(_serverDecisionValue));
     }
 

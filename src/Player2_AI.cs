@@ -178,14 +178,14 @@ public class Player2_AI
             int maxCount = 0;
             for (int index = 0; index < Constants.ListColors.Count; index++)
             {
-                var player1Color = Constants.ListColors[index];
+                var player2Color = Constants.ListColors[index];
 
-                if (FillerManager.IsColorForPlayerAllowed(Constants.ePlayer.Player2, player1Color) == false)
+                if (FillerManager.IsColorForPlayerAllowed(Constants.ePlayer.Player2, player2Color) == false)
                 {
                     continue;
                 }
 
-                int r = GetCountSquareOnColor(deepCount + 1, arr, Constants.ePlayer.Player2, player1Color, DoMoveHard);
+                int r = GetCountSquareOnColor(deepCount + 1, arr, Constants.ePlayer.Player2, player2Color, DoMoveHard);
                 if (r > maxCount)
                 {
                     maxCount = r;
