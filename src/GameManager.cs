@@ -404,7 +404,7 @@ public class GameManager : MonoBehaviour
         }
         // With no tiles, the divisor becomes Single.MaxValue, so both percentages are 0 instead of
         // a division by zero.
-        float dividor = squareTotal == 0 ? Single.MaxValue : (float)squareTotal;
+        float dividor = squareTotal == 0 ? Single.MaxValue : squareTotal;
         squarePlayer1Percent = squarePlayer1 / dividor * 100;
         squarePlayer2Percent = squarePlayer2 / dividor * 100;
     }

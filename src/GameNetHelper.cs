@@ -92,7 +92,7 @@ public class GameNetHelper
                     // The high nibble is zero before this line, so XOR acts as OR. For example,
                     // colour 3 with player 2 gives 0x23. Colour and player must both be below 16.
                     _bufferFields[index + 2] ^= (byte)((byte)gameManager.arrSquare[i, j].player << 4);
-                    index += 3;
+                    index += BYTES_PER_FIELD;
                 }
             }
         }

@@ -76,7 +76,7 @@ public class GuiManager {
         int buttonsize                     = Screen.height / 10;
         // Colour buttons are 1.4 times wider than tall and sit next to each other with no gap,
         // e.g. height 1000 gives 100 x 140.
-        int buttonsizeWithoutSpace         = (int)((float)buttonsize * 1.4f);
+        int buttonsizeWithoutSpace         = (int)(buttonsize * 1.4f);
         int spaceSize                      = Screen.width / 30;
         int startRight                     = Screen.width - spaceSize - buttonsizeWithoutSpace;
         int startBottom                    = Screen.height - buttonsize - spaceSize;
